@@ -7,6 +7,8 @@ public class CourseInfo : MonoBehaviour {
 	public List<ObstaclePoint> allObstaclePoints;
 	public GameController gameControl;
 	public GameObject mysteryBox;
+	public List<GameObject> coinsInCourse;
+	public bool magnetInCourse;
 	public GameObject[] fallZones;
 	public GameObject[] fallZoneTriggers;
 	public GameObject[] continuePoints;

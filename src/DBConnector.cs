@@ -84,6 +84,8 @@ public class DBConnector : MonoBehaviour {
 
 	public bool isInternetConnected = false;
 
+	public string serverUrl = "http://203.0.113.10";
+
 	public UILabel errorLabel;
 	
 	private string[] tempData = new string[15];
@@ -282,8 +284,8 @@ public class DBConnector : MonoBehaviour {
 	private IEnumerator CallPage(){
 		string url = string.Empty;
 
-		if(curMode.Equals("UPDATERESOURCESCOUNT")) url = "http://203.0.113.10/services/game/api/gems_coins.jsp";
-		else url = "http://203.0.113.10/services/game/api/input_alpha2.jsp";
+		if(curMode.Equals("UPDATERESOURCESCOUNT")) url = serverUrl + "/services/game/api/gems_coins.jsp";
+		else url = serverUrl + "/services/game/api/input_alpha2.jsp";
 		
 		if(curMode.Equals("REGISTER")){
 			print("REGISTER");

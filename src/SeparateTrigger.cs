@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Character-side trigger handler for hits, gaps, coins, mystery boxes, environment markers and

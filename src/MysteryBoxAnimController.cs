@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MysteryBoxAnimController : MonoBehaviour {
+	public bool isHit;
+	public bool acquiredBox;
+}
