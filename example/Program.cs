@@ -103,7 +103,7 @@ public static class Program
 		Scenes.Child(run.boulder, "BoulderFront").SendMessage("OnTriggerEnter", run.rockStopPoint);
 		UnityHost.Step(0.5f);
 		Say("RockStopPoint: boulder stays at x " + run.boulder.transform.localPosition.x);
-		Say("sparks render queue " + run.sparks.material.renderQueue + " on a copy: " + (run.sparks.material.name + " " + (run.sparks.material != null)));
+		Say("sparks: render queue " + run.sparks.material.renderQueue + " on the renderer's copy of " + run.sparks.material.name);
 
 		var obstacle = gc.activePlatforms[0].GetComponent<CourseInfo>().allObstaclePoints[0].transform.GetChild(0).GetChild(0).gameObject;
 		run.rider.SendMessage("OnTriggerExit", Scenes.Child(obstacle, "HazardPassedTrigger"));
