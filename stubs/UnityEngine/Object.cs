@@ -93,8 +93,6 @@ namespace UnityEngine
 			UnityHost.objects.Add(this);
 		}
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -220,9 +218,7 @@ namespace UnityEngine
 				.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length <= 1);
 			if (method == null)
 				return false;
-			var result = method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value });
-			if (result is IEnumerator routine)
-				StartCoroutine(routine);
+			method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value });
 			return true;
 		}
 
