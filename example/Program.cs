@@ -73,9 +73,12 @@ public static class Program
 		UnityHost.Step();
 		Say("background Marker to BGDestroyer: pieces " + Xs(layer.bgPieces));
 
-		gc.currentEnv = GameController.CurrentEnvironment.DESERT;
-		gc.isBGTransitioning = gc.shouldGenerateTransPlatform = true;
-		Say("environment set to DESERT, as a FirstMarker roll would");
+		for (int i = 0; i < 3; i++)
+			UnityHost.Step(1);
+		int rolls = 0;
+		while (gc.currentEnv == GameController.CurrentEnvironment.FOREST && rolls++ < 20)
+			run.spawner.SendMessage("OnTriggerEnter", Scenes.Child(layer.bgPieces[0], "FirstMarker"));
+		Say("FirstMarker to spawner after " + gc.distSinceBGTransition.ToString("0") + ": environment " + gc.currentEnv + " on roll " + rolls + ", transitioning " + gc.isBGTransitioning + ", transition platform due " + gc.shouldGenerateTransPlatform);
 		run.spawner.SendMessage("OnTriggerEnter", Scenes.Child(gc.activePlatforms.Last(), "MarkerPlatform"));
 		var transition = gc.activePlatforms.Last();
 		Say("MarkerPlatform to spawner: added " + transition.name + ", safeMarker " + gc.safeMarker);

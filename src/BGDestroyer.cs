@@ -29,7 +29,7 @@ public class BGDestroyer : MonoBehaviour {
 					{
 					case GameController.CurrentEnvironment.FOREST:
 						int num = Random.Range(0, 100);
-						if(num >= 500)
+						if(num >= 50)
 						{
 							gameControl.currentEnv = GameController.CurrentEnvironment.DESERT;
 							print ("DESERT!");

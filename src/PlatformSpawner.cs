@@ -59,7 +59,7 @@ public class PlatformSpawner : MonoBehaviour
 										switch (gameControl.currentEnv) {
 										case GameController.CurrentEnvironment.FOREST:
 												int chance = Random.Range (0, 100);
-												if (chance >= 500) {
+												if (chance >= 50) {
 														gameControl.currentEnv = GameController.CurrentEnvironment.DESERT;
 														print("DESERT!");
 														changeEnv = true;

@@ -181,7 +181,7 @@ public class SeparateTrigger : MonoBehaviour
 				}
 				
 				// remove trigger sa obstacle for monkey and venus para d nagkakaconflict hehe
-				else if (other.name != "HazardPassedTrigger" && other.transform.parent.tag == "Obstacle"  && !gameControl.IsCharInvul() && !gameControl.IsCharBoosting() && !gameControl.IsShielding())
+				else if (other.name != "HazardPassedTrigger" && other.transform.parent != null && other.transform.parent.tag == "Obstacle"  && !gameControl.IsCharInvul() && !gameControl.IsCharBoosting() && !gameControl.IsShielding())
 				{
 						// Unlike OnTriggerStay, this path does not exclude the DEAD or HIT
 						// actions.
@@ -199,7 +199,7 @@ public class SeparateTrigger : MonoBehaviour
 						gameControl.SwitchToGround ();
 				}
 				
-				else if (other.transform.parent.tag == "Coin") {
+				else if (other.transform.parent != null && other.transform.parent.tag == "Coin") {
 						gameControl.AddCoin ();
 						AudioController.Instance.PlayViaBasicSFX(3);
 

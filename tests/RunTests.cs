@@ -41,6 +41,7 @@ public class RunTests
 		var l = gc.bgLayers[0];
 		var old = l.bgPieces.ToArray();
 		var p = Platform(0);
+		gc.isBGTransitioning = true;
 		run.destroyer.SendMessage("OnTriggerEnter", Scenes.Child(old[0], "Marker"));
 		run.destroyer.SendMessage("OnTriggerEnter", Scenes.Child(p, "MarkerPlatform"));
 		Assert.Empty(gc.activePlatforms);
@@ -67,6 +68,24 @@ public class RunTests
 		Assert.False(gc.shouldGenerateTransPlatform);
 		Assert.True(gc.safeMarker);
 		Assert.Contains(Obstacle(Platform(2)).name, new[] { "CraterObstacle(Clone)", "StoneObstacle(Clone)" });
+	}
+
+	[Fact]
+	public void ForestRollsToDesertAtMarkers()
+	{
+		var l = gc.bgLayers[0];
+		gc.distSinceBGTransition = 300;
+		var first = Scenes.Child(l.bgPieces[0], "FirstMarker");
+		for (int i = 0; i < 10 && gc.currentEnv == GameController.CurrentEnvironment.FOREST; i++)
+			run.spawner.SendMessage("OnTriggerEnter", first);
+		Assert.Equal(GameController.CurrentEnvironment.DESERT, gc.currentEnv);
+		Assert.True(gc.isBGTransitioning && gc.shouldGenerateTransPlatform);
+		gc.currentEnv = GameController.CurrentEnvironment.FOREST;
+		gc.isBGTransitioning = false;
+		for (int i = 0; i < 10 && gc.currentEnv == GameController.CurrentEnvironment.FOREST; i++)
+			run.destroyer.SendMessage("OnTriggerEnter", Scenes.Child(l.bgPieces[0], "Marker"));
+		Assert.Equal(GameController.CurrentEnvironment.DESERT, gc.currentEnv);
+		Assert.Equal("desertBG(Clone)", l.bgPieces.Last().name);
 	}
 
 	[Fact]
@@ -269,6 +288,16 @@ public class RunTests
 		Enter(Obstacle(Platform(0)).transform.GetChild(0).gameObject.AddComponent<BoxCollider>());
 		Assert.Equal(GameController.ShieldState.OFF, gc.shieldState);
 		Assert.Equal(GameController.GameStates.GAME, gc.currentState);
+	}
+
+	[Fact]
+	public void ParentlessTriggersReachFlyAndChangeBG()
+	{
+		Enter(Scenes.Trigger("F", null, tag: "Fly"));
+		Assert.True(gc.isFlying);
+		gc.currentEnv = GameController.CurrentEnvironment.DESERT;
+		Enter(Scenes.Trigger("ChangeBG", null));
+		Assert.All(gc.bgLayers[0].bgPieces, b => Assert.Equal("desertBG(Clone)", b.name));
 	}
 
 	[Fact]
