@@ -127,6 +127,7 @@ public static class Scenes
 		string blank = Path.Combine(Path.GetTempPath(), "blank.png");
 		File.WriteAllBytes(blank, new byte[0]);
 		FB.IsLoggedIn = false;
+		FB.LoginCancelled = false;
 		FB.UserId = "100";
 		FB.Graph = new Dictionary<string, string> {
 			["/me?fields=id,first_name,friends.limit(100).fields(first_name,id)"] = "{\"id\":\"100\",\"first_name\":\"Ana\",\"friends\":{\"data\":[{\"first_name\":\"Ben\",\"id\":\"200\"},{\"first_name\":\"Cy\",\"id\":\"300\"}]}}",

@@ -208,10 +208,10 @@ public class DBConnector : MonoBehaviour {
 				dataBank.userData.countResources = false;
 				dataBank.userData.updateResourceCount = true;
 			} else{
-				dataBank.userData.resultBool = true;
+				dataBank.userData.resultBool = outputText.Contains("|");
 				dataBank.userData.countResources = true;
 				string[] tempArr = outputText.Split('|');
-				for(int i = 0; i < tempArr.Length; i++){
+				for(int i = 0; i < tempArr.Length - 1; i++){
 					dataBank.userData.gemsCount = tempArr[0];
 					dataBank.userData.coinsCount = tempArr[1];
 				}
@@ -223,7 +223,7 @@ public class DBConnector : MonoBehaviour {
 		if(curMode.Equals("FETCHPRIZE")){
 			dataBank.userData.prizeInfo = outputText;
 			
-			if(outputText.Contains("0")){
+			if(outputText.Equals("0")){
 				dataBank.userData.resultBool = false;
 			} else{
 				dataBank.userData.resultBool = true;
@@ -263,8 +263,8 @@ public class DBConnector : MonoBehaviour {
 				dataBank.userData.isInMultipleLogin = true;
 			}
 			
-		} else{
-			if(outputText.Contains("1")|| outputText.Contains("Success")){
+		} else if(!curMode.Equals("FETCHPRIZE")){
+			if(outputText.Equals("1")|| outputText.Contains("Success")){
 
 				dataBank.userData.resultBool = true;
 			} else if (outputText.Contains("multiple")){
@@ -331,7 +331,9 @@ public class DBConnector : MonoBehaviour {
 		else
 		{			
 			string errorStr = string.Empty;
-			errorStr = webAsync.requestState.errorMessage.Substring(webAsync.requestState.errorMessage.IndexOf("(") + 1, 3);
+			int codeStart = webAsync.requestState.errorMessage.IndexOf("(") + 1;
+			if(codeStart > 0 && codeStart + 3 <= webAsync.requestState.errorMessage.Length)
+				errorStr = webAsync.requestState.errorMessage.Substring(codeStart, 3);
 
 			dataBank.userData.errorCode = errorStr;
 			

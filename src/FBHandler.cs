@@ -72,7 +72,7 @@ public class FBHandler : MonoBehaviour {
     }
 
     public void ConnectToFacebook() {
-        // The loading indicator shown here is hidden again only in PopulateFBInfo.
+        // The loading indicator shown here is hidden again in PopulateFBInfo, or in LoginCallback when the login fails.
         FB.Login("public_profile, email,user_friends, publish_actions", LoginCallback);
         mainMenuController.loadingGameObject.SetActive(true);
     }
@@ -81,6 +81,8 @@ public class FBHandler : MonoBehaviour {
         Util.Log("LoginCallback");
         if (FB.IsLoggedIn) {
             OnLoggedIn();
+        } else {
+            mainMenuController.loadingGameObject.SetActive(false);
         }
     }
 
@@ -113,6 +115,7 @@ public class FBHandler : MonoBehaviour {
         string name = profile["first_name"];
         friends = Util.DeserializeJSONFriends(result.Text);
         userNameLabel.text = FBInfoManager.Username;
+        checkIfUserDataReady();
     }
 
     private void MyPictureCallback(Texture texture) {

@@ -26,6 +26,7 @@ namespace Facebook
 	{
 		public static bool IsLoggedIn { get; set; }
 		public static string UserId { get; set; }
+		public static bool LoginCancelled { get; set; }
 		public static Dictionary<string, string> Graph = new Dictionary<string, string>();
 
 		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
@@ -36,9 +37,11 @@ namespace Facebook
 
 		public static void Login(string scope, FacebookDelegate callback)
 		{
-			IsLoggedIn = true;
-			if (callback != null)
-				callback(new FBResult("{\"user_id\":\"" + UserId + "\"}", null));
+			UnityHost.NextFrame(delegate {
+				IsLoggedIn = !LoginCancelled;
+				if (callback != null)
+					callback(new FBResult(IsLoggedIn ? "{\"user_id\":\"" + UserId + "\"}" : "{\"cancelled\":true}", null));
+			});
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate callback)

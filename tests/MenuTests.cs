@@ -12,6 +12,7 @@ public class MenuTests
 	{
 		UnityHost.Reset();
 		FBInfoManager.Username = null;
+		FBInfoManager.UserTexture = null;
 		FBInfoManager.Score = 0;
 		FBInfoManager.HighScore = 0;
 	}
@@ -117,6 +118,7 @@ public class MenuTests
 			server.SetPrize("0917005", "Free ride");
 			Scenes.Call("FETCHPRIZE");
 			Assert.Equal("Free ride", Data.prizeInfo);
+			Assert.True(Data.resultBool);
 			DBConnector.Instance.serverUrl = url + "/missing";
 			var screen = Scenes.Call("VERIFYSUBSCRIPTION");
 			Assert.Equal(1, screen.errors);
@@ -149,8 +151,22 @@ public class MenuTests
 		menu.fb.ConnectToFacebook();
 		Assert.True(Scenes.StepUntil(() => menu.nameLabel.text != null));
 		Assert.Contains(me, menu.nameLabel.text);
+		Assert.True(Scenes.StepUntil(() => FBInfoManager.UserTexture != null));
 		FB.Graph[me] = json;
 		Assert.True(Scenes.StepUntil(() => menu.nameLabel.text == "Ana", 5));
+		Assert.True(menu.controller.loggedInLayout.activeSelf);
+		Assert.False(menu.controller.loadingGameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CancelledLoginHidesLoading()
+	{
+		var menu = Scenes.MainMenu();
+		FB.LoginCancelled = true;
+		menu.fb.ConnectToFacebook();
+		UnityHost.Step();
+		Assert.False(FB.IsLoggedIn);
+		Assert.False(menu.controller.loadingGameObject.activeSelf);
 	}
 
 	[Fact]
