@@ -9,7 +9,7 @@ public class CharacterObject : MonoBehaviour {
 	public GameObject coinParent;
 	private Vector3 coinPos;
 	private Vector3 parentPos;
-	private Transform parentTranform;
+	private Transform parentTransform;
 
 	void Start () {
 	
@@ -351,7 +351,7 @@ public class CharacterObject : MonoBehaviour {
 	void fnInstanceCoinAnim()
 	{
 		GameObject coinGo = Instantiate (coinToInstance) as GameObject;
-		coinGo.transform.parent = parentTranform;
+		coinGo.transform.parent = parentTransform;
 		coinGo.transform.localPosition = coinPos;
 		coinGo.name = "coinAnim";
 		coinGo.transform.localScale = new Vector3(31.45f, 31.45f, 31.45f);

@@ -12,7 +12,7 @@ public class SeparateTrigger : MonoBehaviour
 
 		public GameObject coinToInstance, coinParent;
 		private Vector3 coinPos, parentPos;
-		private Transform parentTranform;
+		private Transform parentTransform;
 
     // Use this for initialization
     void Start () 
@@ -206,7 +206,7 @@ public class SeparateTrigger : MonoBehaviour
 						// Parent and position are saved before the coin is moved, so the pickup
 						// animation appears where the coin was. The coin is lifted 10000 up
 						// instead of being destroyed.
-						parentTranform = other.transform.parent.parent;
+						parentTransform = other.transform.parent.parent;
 						coinPos = other.transform.parent.localPosition;
 						fnInstanceCoinAnim ();
 
@@ -411,7 +411,7 @@ public class SeparateTrigger : MonoBehaviour
 		void fnInstanceCoinAnim()
 		{
 		GameObject instanceCoinAnim =  (GameObject) Instantiate(coinToInstance);
-		instanceCoinAnim.transform.parent = parentTranform;
+		instanceCoinAnim.transform.parent = parentTransform;
 		instanceCoinAnim.transform.localPosition = coinPos;
 		instanceCoinAnim.name = "coinAnim";
 		// Fixed scale of 31.45 on every axis, in the coin parent's local space.
