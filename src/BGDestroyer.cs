@@ -28,8 +28,8 @@ public class BGDestroyer : MonoBehaviour {
 					switch(gameControl.currentEnv)
 					{
 					case GameController.CurrentEnvironment.FOREST:
-						int num = Random.Range(0, 100);
-						if(num >= 50)
+						int chance = Random.Range(0, 100);
+						if(chance >= 50)
 						{
 							gameControl.currentEnv = GameController.CurrentEnvironment.DESERT;
 							print ("DESERT!");
@@ -39,8 +39,8 @@ public class BGDestroyer : MonoBehaviour {
 						}
 						break;
 					case GameController.CurrentEnvironment.DESERT:
-						int num2 = Random.Range(0, 100);
-						if(num2 < 20)
+						int chance2 = Random.Range(0, 100);
+						if(chance2 < 20)
 						{
 							gameControl.currentEnv = GameController.CurrentEnvironment.FOREST;
 							print ("FOREST!");
@@ -63,8 +63,8 @@ public class BGDestroyer : MonoBehaviour {
 					break;
 				}
 				
-				int num3 = Random.Range(0, availableBGList.Length);
-				CourseInfo newBG = availableBGList[num3];
+				int nextPieceIdx = Random.Range(0, availableBGList.Length);
+				CourseInfo newBG = availableBGList[nextPieceIdx];
 				
 				GameObject bg = (GameObject)Instantiate(newBG.gameObject);
 				bg.transform.parent = lastBG.transform.parent;

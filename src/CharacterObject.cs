@@ -200,9 +200,9 @@ public class CharacterObject : MonoBehaviour {
 			Animation anim = ci.transform.GetComponent<Animation>();
 			float speed = 1.3f;
 			
-			int num = Random.Range(0, 101);
+			int chance = Random.Range(0, 101);
 			
-			if(num < 20)
+			if(chance < 20)
 			{
 				anim[ "nonJump" ].time = 0;
    				anim[ "nonJump" ].speed = speed;
@@ -263,8 +263,8 @@ public class CharacterObject : MonoBehaviour {
 		{
 			AudioController.Instance.PlayViaBasicSFX(10);
 
-			CourseInfo gi = other.transform.parent.parent.parent.gameObject.GetComponent<CourseInfo>();
-			gi.mysteryBox.GetComponent<MysteryBoxAnimController>().isHit = true;
+			CourseInfo ci = other.transform.parent.parent.parent.gameObject.GetComponent<CourseInfo>();
+			ci.mysteryBox.GetComponent<MysteryBoxAnimController>().isHit = true;
 		}
 		
 		if((other.tag == "Obstacle" || other.tag == "Boulder") && other.name!="SlopingGround")
