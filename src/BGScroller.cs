@@ -19,10 +19,10 @@ public class BGScroller : MonoBehaviour {
 		removeIdxs = new List<int>();
 		for(int i=0; i< activeBGs.Count; i++)
 		{
-			CourseInfo go = activeBGs[i];
-			go.transform.Translate(-scrollSpeed * Time.deltaTime, 0, 0);
+			CourseInfo bg = activeBGs[i];
+			bg.transform.Translate(-scrollSpeed * Time.deltaTime, 0, 0);
 			
-			if(go.transform.localPosition.x < -3500.449f)
+			if(bg.transform.localPosition.x < -3500.449f)
 			{	
 				removeIdxs.Add(i);
 			}

@@ -166,12 +166,12 @@ public class FBHandler : MonoBehaviour {
 
             scores.Add(entry);
 
-            GameObject newText = (GameObject)Instantiate(profilePrefab.gameObject);
-            newText.transform.parent = leaderBoard.transform;
-            newText.transform.localScale = Vector3.one;
+            GameObject newRow = (GameObject)Instantiate(profilePrefab.gameObject);
+            newRow.transform.parent = leaderBoard.transform;
+            newRow.transform.localScale = Vector3.one;
             // Rows go down 100 units apart; with firstYPosition 0 the third row sits at -200.
-            newText.transform.localPosition = new Vector3(0, firstYPosition - (i * 100), 0);
-            ProfileDetails pd = newText.GetComponent<ProfileDetails>();
+            newRow.transform.localPosition = new Vector3(0, firstYPosition - (i * 100), 0);
+            ProfileDetails pd = newRow.GetComponent<ProfileDetails>();
             // Ranks start at 1 and follow the server's order.
             index = i + 1;
             pd.rankLabel.text = index.ToString();

@@ -352,14 +352,14 @@ public class SeparateTrigger : MonoBehaviour
 			AudioController.Instance.PlayViaBasicSFX(6);
 
 			ObstacleObject ob = null;
-			GameObject hhh = other.gameObject;
+			GameObject checkParent = other.gameObject;
 
 			// Climbs from the collider itself toward the root. An ObstacleObject must be on the
 			// collider or one of its ancestors.
 			while(ob == null)
 			{
-				ob = hhh.GetComponent<ObstacleObject>();
-				hhh = hhh.transform.parent.gameObject;
+				ob = checkParent.GetComponent<ObstacleObject>();
+				checkParent = checkParent.transform.parent.gameObject;
 			}
 
 			gameControl.obsPoint = ob.obstacleParent.transform.position.y;
