@@ -112,7 +112,6 @@ public class FBHandler : MonoBehaviour {
         // Name and friends come from the one /me response, which asks for both.
         profile = Util.DeserializeJSONProfile(result.Text);
         FBInfoManager.Username = profile["first_name"];
-        string name = profile["first_name"];
         friends = Util.DeserializeJSONFriends(result.Text);
         userNameLabel.text = FBInfoManager.Username;
         checkIfUserDataReady();
@@ -140,13 +139,10 @@ public class FBHandler : MonoBehaviour {
             Util.LogError(result.Error);
             return;
         }
-        int index = 0;
-
         scores = new List<object>();
         List<object> scoresList = Util.DeserializeScores(result.Text);
         for (int i = 0; i < scoresList.Count; i++) {
-            object obj = scoresList[i];
-            Dictionary<string, object> entry = (Dictionary<string, object>)obj;
+            Dictionary<string, object> entry = (Dictionary<string, object>)scoresList[i];
 
             Dictionary<string, object> user = (Dictionary<string, object>)entry["user"];
             string userId = (string)user["id"];
@@ -173,8 +169,7 @@ public class FBHandler : MonoBehaviour {
             newRow.transform.localPosition = new Vector3(0, firstYPosition - (i * 100), 0);
             ProfileDetails pd = newRow.GetComponent<ProfileDetails>();
             // Ranks start at 1 and follow the server's order.
-            index = i + 1;
-            pd.rankLabel.text = index.ToString();
+            pd.rankLabel.text = (i + 1).ToString();
             pd.nameLabel.text = (string)user["name"];
             pd.scoreLabel.text = getScoreFromEntry(entry) + string.Empty;
             // Each row's picture loads asynchronously; a null texture keeps the row's current one.

@@ -251,7 +251,6 @@ public class SeparateTrigger : MonoBehaviour
 				{
 					AudioController.Instance.PlayViaBasicSFX(10);
 						
-						GameObject boxobj = other.gameObject;
 						gameControl.didGetMysteryBox = true;
 						gameControl.isDoneGeneratingMysteryBox = true;
 						
